@@ -1,0 +1,10 @@
+using System;
+
+namespace BriveLorNetworkEngine.NetworkObjects
+{
+    [Serializable]
+    class ClientDisconnect
+    {
+        public ClientDisconnect() { }
+    }
+}

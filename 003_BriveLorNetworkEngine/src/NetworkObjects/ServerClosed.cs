@@ -1,0 +1,9 @@
+using System;
+
+namespace BriveLorNetworkEngine.NetworkObjects
+{
+    [Serializable]
+    class ServerClosed
+    {
+    }
+}
