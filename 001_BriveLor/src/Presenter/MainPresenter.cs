@@ -7,7 +7,6 @@ using System.Net;
 using BriveLor.View;
 using EvvaFen;
 using BriveLorNetworkEngine;
-using EvvaFen.Exceptions;
 using BriveLor.Properties;
 
 namespace BriveLor.Presenter
@@ -347,7 +346,7 @@ namespace BriveLor.Presenter
 
         private void ShowWordList(object source, EventArgs e)
         {
-            WordListViewTitle wordList = new WordListViewTitle();
+            WordListViewTitle wordList = new WordListViewTitle(_client.Game.Language);
             wordList.Show();
         }
 

@@ -134,6 +134,15 @@ namespace BriveLor.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Error: Unable to host a game on this port..
+        /// </summary>
+        internal static string ErrorServerFailedToStart {
+            get {
+                return ResourceManager.GetString("ErrorServerFailedToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Error.
         /// </summary>
         internal static string ErrorTitle {
