@@ -99,6 +99,11 @@ namespace EvvaFen
             get { return _turnTimeLimit; }
         }
 
+        public Dictionary Dictionary
+        {
+            get { return _dictionary; }
+        }
+
         public int TileCount
         {
             get { return _tileBag.TileBagCount; }
@@ -231,7 +236,7 @@ namespace EvvaFen
                         word.CalculateScore();
                         _players.ElementAt<Player>(_currentPlayer).AddToScore(word.Score);
                     }
-                    // Refills as many tiles as were placed, or fewer when the bag runs low; null
+                    // Refills as many tiles as were placed, or fewer when the bag runs low; none
                     // when it is empty.
                     List<Tile> newTiles = GetNewTiles(wordMove.Tiles.Count);
                     if (OnTilesSend != null)
@@ -258,7 +263,7 @@ namespace EvvaFen
             if (playerMove is SwapMove)
             {
                 SwapMove swapMove = playerMove as SwapMove;
-                // Null when the bag cannot cover the swap, which is still sent to the player.
+                // When the bag cannot cover the swap, the player gets the same tiles back.
                 List<Tile> tiles = SwapTiles(swapMove);
                 if (OnTilesSend != null)
                 {
@@ -356,11 +361,12 @@ namespace EvvaFen
                 _tileBag.AddTiles(playerMove.Tiles);
                 return newTiles;
             }
-            return null;
+            return playerMove.Tiles;
         }
 
         /// <summary>
-        /// Clamps the request to what is left so the bag does not return null for a short draw.
+        /// Clamps the request to what is left so the bag does not return null for a short draw;
+        /// an empty bag gives an empty list.
         /// </summary>
         private List<Tile> GetNewTiles(int amount)
         {
@@ -373,7 +379,7 @@ namespace EvvaFen
                 List<Tile> newTiles = _tileBag.GetTiles(amount);
                 return newTiles;
             }
-            return null;
+            return new List<Tile>();
         }
 
         public void AddPlayer(Player player)
