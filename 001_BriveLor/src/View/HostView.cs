@@ -81,10 +81,10 @@ namespace BriveLor.View {
             this.cancelButton.Click += delegate { if (this.OnCancel != null) this.OnCancel(this, new EventArgs()); };
             this.Controls.AddRange(new Control[] { this.defaultPortButton, this.usePasswordCheckBox, this.hostButton, this.cancelButton });
             this.AcceptButton = this.hostButton;
-            this.ClientSize = new Size(390, 300);
             this.ControlBox = false;
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.StartPosition = FormStartPosition.CenterScreen;
+            this.ClientSize = new Size(390, 300);
             this.Text = Strings.HostTitle;
             this.ResumeLayout(false);
         }

@@ -66,10 +66,10 @@ namespace BriveLor.View {
             this.cancelButton.Click += delegate { if (this.OnCancel != null) this.OnCancel(this, new EventArgs()); };
             this.Controls.AddRange(new Control[] { this.defaultPortButton, this.joinButton, this.cancelButton });
             this.AcceptButton = this.joinButton;
-            this.ClientSize = new Size(370, 210);
             this.ControlBox = false;
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.StartPosition = FormStartPosition.CenterScreen;
+            this.ClientSize = new Size(370, 210);
             this.Text = Strings.JoinTitle;
             this.ResumeLayout(false);
         }

@@ -611,9 +611,9 @@ namespace BriveLor.View {
             this.menuHelpRules.Text = Strings.MenuHelpRules;
             this.menuHelpAbout.Text = Strings.MenuHelpAbout;
             this.playerListLabel.Text = Strings.MainPlayerListLabel + ":";
-            this.tilesLeftLabel.Text = Strings.MainTilesLeftLabel + ": ";
-            this.gameTimeLabel.Text = Strings.MainGameTimeLabel + ": ";
-            this.turnTimeLabel.Text = Strings.MainTurnTimeLabel + ": ";
+            this.tilesLeftLabel.Text = Strings.MainTilesLeftLabel + " ";
+            this.gameTimeLabel.Text = Strings.MainGameTimeLabel + " ";
+            this.turnTimeLabel.Text = Strings.MainTurnTimeLabel + " ";
             this.startGameButton.Text = Strings.MainStartGameButton;
             this.chatLabel.Text = Strings.MainChatLabel + ":";
             // Adds the name and score columns in that order, 200 and 45 pixels wide;
