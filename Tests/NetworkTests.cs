@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BriveLorNetworkEngine;
+using EvvaFen;
+using Xunit;
+
+namespace BriveLor.Tests
+{
+    public class NetworkTests
+    {
+        internal static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        internal static void WaitFor(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
+                Thread.Sleep(20);
+            }
+        }
+
+        private static ClientTransceiver Join(string name, string password, int port, List<string> log, string label)
+        {
+            ClientTransceiver client = new ClientTransceiver(name, password);
+            client.OnChatReceived += (message, source) => { lock (log) log.Add(label + " heard " + source.Name + ": " + message); };
+            client.OnDisconnect += () => { lock (log) log.Add(label + " disconnected"); };
+            client.OnGameCreated += c =>
+            {
+                c.Game.OnTilesReceived += (player, tiles) => { lock (log) log.Add(label + " saw " + player.Name + " get " + tiles.Count); };
+                c.Game.OnPlayerMoveStart += (player, limit) => { lock (log) log.Add(label + " saw turn of " + player.Name); };
+            };
+            client.Connect("127.0.0.1", port);
+            return client;
+        }
+
+        [Fact]
+        public void ClientsJoinChatPlayAndLeaveThroughTheServer()
+        {
+            int port = FreePort();
+            Server server = new Server(port, new Game("en", 0, 0), 4, "pw");
+            Assert.True(server.Start());
+            var log = new List<string>();
+            Func<string, bool> logged = line => { lock (log) return log.Contains(line); };
+
+            ClientTransceiver ann = Join("Ann", "pw", port, log, "Ann");
+            WaitFor(() => ann.Player != null);
+            ClientTransceiver other = Join("Ann", "pw", port, log, "Ann 2");
+            WaitFor(() => other.Player != null && ann.Game.Players.Count == 2);
+            Assert.Equal("Ann 2", other.Player.Name);
+            Assert.Equal(new[] { "Ann", "Ann 2" }, other.Game.Players.Select(p => p.Name));
+
+            ClientTransceiver intruder = Join("Eve", "wrong", port, log, "Eve");
+            Thread.Sleep(500);
+            Assert.Null(intruder.Game);
+            Assert.Equal(2, server.Game.Players.Count);
+
+            other.SendChat("hello");
+            WaitFor(() => logged("Ann heard Ann 2: hello") && logged("Ann 2 heard Ann 2: hello"));
+
+            server.Game.StartGame(null);
+            string first = server.Game.Players[0].Name;
+            foreach (string watcher in new[] { "Ann", "Ann 2" })
+            {
+                WaitFor(() => logged(watcher + " saw Ann get 7") && logged(watcher + " saw Ann 2 get 7") && logged(watcher + " saw turn of " + first));
+            }
+
+            ClientTransceiver mover = ann.Player.Name == first ? ann : other;
+            mover.SendMove(EngineTests.Word(mover.Player, mover.Game.Board, 7, 7, true, "CAT", 3, 1, 1));
+            WaitFor(() => new[] { ann, other }.All(c => c.Game.GetPlayerFromName(first).Score == 10));
+            Assert.Equal("C", ann.Game.Board.GetCellAt(7, 7).Tile.Letter);
+            Assert.Equal("T", other.Game.Board.GetCellAt(9, 7).Tile.Letter);
+
+            other.Disconnect();
+            WaitFor(() => ann.Game.Players.Count == 1 && server.Game.Players.Count == 1);
+
+            server.Stop();
+            WaitFor(() => logged("Ann disconnected"));
+        }
+    }
+}
