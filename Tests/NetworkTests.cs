@@ -22,12 +22,12 @@ namespace BriveLor.Tests
             return port;
         }
 
-        internal static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition, IEnumerable<string> log = null)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition())
             {
-                Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
+                Assert.True(watch.ElapsedMilliseconds < 10000, "timed out" + (log == null ? "" : ": " + string.Join("; ", log)));
                 Thread.Sleep(20);
             }
         }
@@ -56,9 +56,9 @@ namespace BriveLor.Tests
             Func<string, bool> logged = line => { lock (log) return log.Contains(line); };
 
             ClientTransceiver ann = Join("Ann", "pw", port, log, "Ann");
-            WaitFor(() => ann.Player != null);
+            WaitFor(() => ann.Player != null, log);
             ClientTransceiver other = Join("Ann", "pw", port, log, "Ann 2");
-            WaitFor(() => other.Player != null && ann.Game.Players.Count == 2);
+            WaitFor(() => other.Player != null && ann.Game.Players.Count == 2, log);
             Assert.Equal("Ann 2", other.Player.Name);
             Assert.Equal(new[] { "Ann", "Ann 2" }, other.Game.Players.Select(p => p.Name));
 
@@ -68,26 +68,26 @@ namespace BriveLor.Tests
             Assert.Equal(2, server.Game.Players.Count);
 
             other.SendChat("hello");
-            WaitFor(() => logged("Ann heard Ann 2: hello") && logged("Ann 2 heard Ann 2: hello"));
+            WaitFor(() => logged("Ann heard Ann 2: hello") && logged("Ann 2 heard Ann 2: hello"), log);
 
             server.Game.StartGame(null);
             string first = server.Game.Players[0].Name;
             foreach (string watcher in new[] { "Ann", "Ann 2" })
             {
-                WaitFor(() => logged(watcher + " saw Ann get 7") && logged(watcher + " saw Ann 2 get 7") && logged(watcher + " saw turn of " + first));
+                WaitFor(() => logged(watcher + " saw Ann get 7") && logged(watcher + " saw Ann 2 get 7") && logged(watcher + " saw turn of " + first), log);
             }
 
             ClientTransceiver mover = ann.Player.Name == first ? ann : other;
             mover.SendMove(EngineTests.Word(mover.Player, mover.Game.Board, 7, 7, true, "CAT", 3, 1, 1));
-            WaitFor(() => new[] { ann, other }.All(c => c.Game.GetPlayerFromName(first).Score == 10));
+            WaitFor(() => new[] { ann, other }.All(c => c.Game.GetPlayerFromName(first).Score == 10), log);
             Assert.Equal("C", ann.Game.Board.GetCellAt(7, 7).Tile.Letter);
             Assert.Equal("T", other.Game.Board.GetCellAt(9, 7).Tile.Letter);
 
             other.Disconnect();
-            WaitFor(() => ann.Game.Players.Count == 1 && server.Game.Players.Count == 1);
+            WaitFor(() => ann.Game.Players.Count == 1 && server.Game.Players.Count == 1, log);
 
             server.Stop();
-            WaitFor(() => logged("Ann disconnected"));
+            WaitFor(() => logged("Ann disconnected"), log);
         }
     }
 }

@@ -201,8 +201,9 @@ namespace BriveLorNetworkEngine
                 {
                     var moveDenied = o as ServerDeniedMove;
 
-                    if (_game.OnPlayerMoveDenied != null)
-                        _game.OnPlayerMoveDenied(moveDenied.Reason, moveDenied.Move);
+                    // Replayed like an accepted move, so this game denies it and passes the turn
+                    // as the server's did.
+                    _game.MakeMove(moveDenied.Move);
                 }
                 
             }

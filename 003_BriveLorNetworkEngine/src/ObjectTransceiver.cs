@@ -229,11 +229,12 @@ namespace BriveLorNetworkEngine
         }
 
         /// <summary>
-        /// Disconnect from the pipe.
+        /// Disconnect from the pipe, once the last object sent has gone.
         /// </summary>
         /// <param name="socket"></param>
         public void DisconnectEnd(Socket socket)
         {
+            sendDone.WaitOne();
             try
             {
                 socket.Shutdown(SocketShutdown.Both);

@@ -37,7 +37,7 @@ namespace BriveLor.Presenter
             _view.AllowWordMove(false);
             _view.AllowSwapMove(false);
             _view.AllowPassMove(false);
-            _view.Chat = Strings.MainChatHostGameWelcomeMessage+".";
+            _view.Chat = Strings.MainChatHostGameWelcomeMessage;
         }
 
         /// <summary>
@@ -163,11 +163,11 @@ namespace BriveLor.Presenter
         {
             if (playerMove is PassMove)
             {
-                _view.Chat = playerMove.Player.Name + Strings.MainChatPlayerPassMoveMessage+ ".";
+                _view.Chat = string.Format(Strings.MainChatPlayerPassMoveMessage, playerMove.Player.Name) + ".";
             }
             else if (playerMove is SwapMove)
             {
-                _view.Chat = playerMove.Player.Name + Strings.MainChatPlayerSwapMoveMessage + ".";
+                _view.Chat = string.Format(Strings.MainChatPlayerSwapMoveMessage, playerMove.Player.Name, (playerMove as SwapMove).Tiles.Count) + ".";
             }
             else if (playerMove is WordMove)
             {
@@ -201,22 +201,31 @@ namespace BriveLor.Presenter
                         wordsMsg += ", ";
                     }
                 }
-                _view.Chat = playerMove.Player.Name + Strings.MainChatPlayerSubmitMoveMessage + wordsMsg + ".";
+                _view.Chat = string.Format(Strings.MainChatPlayerSubmitMoveMessage, playerMove.Player.Name, wordsMsg) + ".";
                 _view.AddToPlayerScore(wordMove.Player, score);
             }
         }
 
         /// <summary>
         /// The reason string is combined with "SubmitMoveDenied" to form a resource key in
-        /// BriveLor.Properties.Strings. If no such key exists, GetString returns null and the chat
-        /// line shows only the name and the period.
+        /// BriveLor.Properties.Strings, which is given the words the dictionary refused and the
+        /// number of words the move formed.
         /// </summary>
         private void PlayerMoveDenied(string reason, Move playerMove)
         {
             System.Resources.ResourceManager resManager = new System.Resources.ResourceManager
                 ("BriveLor.Properties.Strings", System.Reflection.Assembly.GetExecutingAssembly());
             string errorMessage = resManager.GetString(reason+"SubmitMoveDenied");
-            _view.Chat = playerMove.Player.Name + errorMessage + ".";
+            WordMove wordMove = playerMove as WordMove;
+            List<string> badWords = new List<string>();
+            foreach (Word word in wordMove.Words)
+            {
+                if (!_client.Game.Dictionary.CheckWord(word.ToString()))
+                {
+                    badWords.Add(word.ToString().ToUpper());
+                }
+            }
+            _view.Chat = playerMove.Player.Name + ": " + string.Format(errorMessage, string.Join(", ", badWords), wordMove.Words.Count);
 
             // Only the local player's refused tiles come back. Each tile goes to the first rack
             // cell whose Cell.Tile is null. If no free cell is found, the tile is not added back
@@ -300,7 +309,7 @@ namespace BriveLor.Presenter
         /// </summary>
         private void PlayerJoined(Player player)
         {
-            _view.Chat = player.Name + Strings.MainChatPlayerJoinMessage +".";
+            _view.Chat = string.Format(Strings.MainChatPlayerJoinMessage, player.Name);
             _view.PlayerList = _client.Game.Players;
             if (_server != null)
             {
@@ -317,7 +326,7 @@ namespace BriveLor.Presenter
         /// </summary>
         private void PlayerLeft(Player player)
         {
-            _view.Chat = player.Name + Strings.MainChatPlayerLeftMessage + ".";
+            _view.Chat = string.Format(Strings.MainChatPlayerLeftMessage, player.Name);
             _view.PlayerList = _client.Game.Players;
             if (_server != null)
             {
