@@ -59,6 +59,13 @@ namespace BriveLorNetworkEngine
                 // Receive new stream of data.
                 var byteCount = source.EndReceive(result);
 
+                // No bytes means the other end has closed the connection.
+                if (byteCount == 0)
+                {
+                    Disconnect();
+                    return;
+                }
+
                 int byteOffset = 0;
 
                 while(byteOffset < byteCount)

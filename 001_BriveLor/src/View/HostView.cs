@@ -72,11 +72,11 @@ namespace BriveLor.View {
             this.usePasswordCheckBox.Size = new Size(110, 24);
             this.passwordField.UseSystemPasswordChar = true;
             this.hostButton.Text = Strings.HostHostButton;
-            this.hostButton.Location = new Point(135, 260);
+            this.hostButton.Location = new Point(135, 255);
             this.hostButton.Size = new Size(80, 28);
             this.hostButton.Click += delegate { if (this.OnHost != null) this.OnHost(this, new EventArgs()); };
             this.cancelButton.Text = Strings.HostCancelButton;
-            this.cancelButton.Location = new Point(225, 260);
+            this.cancelButton.Location = new Point(225, 255);
             this.cancelButton.Size = new Size(80, 28);
             this.cancelButton.Click += delegate { if (this.OnCancel != null) this.OnCancel(this, new EventArgs()); };
             this.Controls.AddRange(new Control[] { this.defaultPortButton, this.usePasswordCheckBox, this.hostButton, this.cancelButton });
@@ -84,7 +84,7 @@ namespace BriveLor.View {
             this.ControlBox = false;
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.ClientSize = new Size(390, 300);
+            this.ClientSize = new Size(390, 320);
             this.Text = Strings.HostTitle;
             this.ResumeLayout(false);
         }

@@ -57,11 +57,11 @@ namespace BriveLor.View {
             this.defaultPortButton.Click += delegate { if (this.OnDefaultPort != null) this.OnDefaultPort(this, new EventArgs()); };
             this.passwordField.UseSystemPasswordChar = true;
             this.joinButton.Text = Strings.JoinJoinButton;
-            this.joinButton.Location = new Point(135, 170);
+            this.joinButton.Location = new Point(135, 165);
             this.joinButton.Size = new Size(80, 28);
             this.joinButton.Click += delegate { if (this.OnJoin != null) this.OnJoin(this, new EventArgs()); };
             this.cancelButton.Text = Strings.JoinCancelButton;
-            this.cancelButton.Location = new Point(225, 170);
+            this.cancelButton.Location = new Point(225, 165);
             this.cancelButton.Size = new Size(80, 28);
             this.cancelButton.Click += delegate { if (this.OnCancel != null) this.OnCancel(this, new EventArgs()); };
             this.Controls.AddRange(new Control[] { this.defaultPortButton, this.joinButton, this.cancelButton });
@@ -69,7 +69,7 @@ namespace BriveLor.View {
             this.ControlBox = false;
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.ClientSize = new Size(370, 210);
+            this.ClientSize = new Size(370, 230);
             this.Text = Strings.JoinTitle;
             this.ResumeLayout(false);
         }

@@ -899,9 +899,9 @@ namespace BriveLor.View {
         /// <param name="e">The arguments of the event passed</param>
         private void MainView_KeyDown(object sender, KeyEventArgs e) {
             // Uses the same test as MainView_KeyUp, so the key is marked handled on both press and
-            // release.
+            // release; suppressing the key press also keeps the line break out of the send box.
             if (e.KeyCode == Keys.Enter && e.Modifiers != Keys.Control) {
-                e.Handled = true;
+                e.SuppressKeyPress = true;
             }
         }
 

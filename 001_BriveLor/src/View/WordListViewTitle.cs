@@ -2,6 +2,7 @@
  * Lists the words of a game's dictionary, in the game's language.
  */
 namespace BriveLor.View {
+    using System;
     using System.Drawing;
     using System.IO;
     using System.Windows.Forms;
@@ -16,15 +17,12 @@ namespace BriveLor.View {
             label.Text = Strings.WordListLabel;
             label.Location = new Point(10, 10);
             label.AutoSize = true;
-            TextBox words = new TextBox();
-            words.Multiline = true;
-            words.ReadOnly = true;
-            words.ScrollBars = ScrollBars.Vertical;
+            ListBox words = new ListBox();
             words.Location = new Point(10, 35);
             words.Size = new Size(260, 400);
             using (StreamReader reader = new StreamReader(typeof(Game).Assembly.GetManifestResourceStream(
                 "EvvaFen.Properties.dictionary_" + language + ".txt"))) {
-                words.Text = reader.ReadToEnd().Trim();
+                words.Items.AddRange(reader.ReadToEnd().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries));
             }
             this.Controls.Add(label);
             this.Controls.Add(words);

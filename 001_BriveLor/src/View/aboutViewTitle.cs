@@ -29,6 +29,7 @@ namespace BriveLor.View {
             TextBox description = new TextBox();
             description.Multiline = true;
             description.ReadOnly = true;
+            description.TabStop = false;
             description.Text = Strings.AboutViewDescription.Replace("\n", Environment.NewLine);
             description.Location = new Point(10, 135);
             description.Size = new Size(400, 130);
