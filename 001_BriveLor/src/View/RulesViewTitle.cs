@@ -2,6 +2,7 @@
  * Shows the rules of the game, with clickable links.
  */
 namespace BriveLor.View {
+    using System.ComponentModel;
     using System.Diagnostics;
     using System.Drawing;
     using System.Windows.Forms;
@@ -15,7 +16,13 @@ namespace BriveLor.View {
             rules.DetectUrls = true;
             rules.Dock = DockStyle.Fill;
             rules.Text = Strings.RulesViewField;
-            rules.LinkClicked += delegate(object sender, LinkClickedEventArgs e) { Process.Start(e.LinkText); };
+            rules.LinkClicked += delegate(object sender, LinkClickedEventArgs e) {
+                // A machine with nothing to open links with leaves the click without effect.
+                try {
+                    Process.Start(e.LinkText);
+                } catch (Win32Exception) {
+                }
+            };
             this.Controls.Add(rules);
             this.ClientSize = new Size(520, 400);
             this.Text = Strings.RulesViewTitle;

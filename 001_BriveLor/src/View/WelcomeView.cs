@@ -54,9 +54,10 @@ namespace BriveLor.View {
             this.Hide();
         }
 
-        /// <summary>Shows the view</summary>
+        /// <summary>Shows the view, unless the program has already closed it on its way out</summary>
         public void ShowView() {
-            this.Show();
+            if (!this.IsDisposed)
+                this.Show();
         }
     }
 }
