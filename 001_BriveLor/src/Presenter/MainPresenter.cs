@@ -20,6 +20,13 @@ namespace BriveLor.Presenter
         private List<TileView> _tilesInRack;
         private int _tilesLeft;
         private List<TileView> _lastWordMove = new List<TileView>();
+        /// <summary>
+        /// Ticks every second on the UI thread, where the view's time fields must be set.
+        /// </summary>
+        private Timer _clock = new Timer();
+        private int _gameSecondsLeft;
+        private int _turnSecondsLeft;
+        private bool _isLocalTurn;
 
         public MainPresenter(IMainView view)
         {
@@ -38,6 +45,9 @@ namespace BriveLor.Presenter
             _view.AllowSwapMove(false);
             _view.AllowPassMove(false);
             _view.Chat = Strings.MainChatHostGameWelcomeMessage;
+            _clock.Interval = 1000;
+            _clock.Tick += new EventHandler(ClockTick);
+            _clock.Start();
         }
 
         /// <summary>
@@ -108,6 +118,7 @@ namespace BriveLor.Presenter
         private void GameStarted(List<Player> playerList)
         {
             _view.ShowStarting(false);
+            _gameSecondsLeft = _client.Game.GameTimeLimit * 60;
         }
 
         /// <summary>
@@ -141,6 +152,8 @@ namespace BriveLor.Presenter
         private void NewPlayerTurn(Player player, int timeLimit)
         {
             _view.CurrentPlayer = player;
+            _turnSecondsLeft = timeLimit * 60;
+            _isLocalTurn = _client.Player.Equals(player);
             if (_client.Player.Equals(player))
             {
                 _view.AllowPassMove(true);
@@ -343,6 +356,7 @@ namespace BriveLor.Presenter
         /// </summary>
         private void Disconnect(object source, EventArgs e)
         {
+            _clock.Stop();
             if (_server != null)
             {
                 _server.Stop();
@@ -350,6 +364,34 @@ namespace BriveLor.Presenter
             else
             {
                 _client.Disconnect();
+            }
+        }
+
+        /// <summary>
+        /// Counts down the game and the turn that have a time limit, showing the minutes left. A
+        /// turn that runs out is passed, through the server, by the player whose turn it is; a game
+        /// that runs out is over.
+        /// </summary>
+        internal void ClockTick(object source, EventArgs e)
+        {
+            if (_turnSecondsLeft > 0)
+            {
+                _turnSecondsLeft--;
+                _view.TurnTimeLeft = (_turnSecondsLeft + 59) / 60;
+                if (_turnSecondsLeft == 0 && _isLocalTurn)
+                {
+                    MovePass(this, e);
+                }
+            }
+            if (_gameSecondsLeft > 0)
+            {
+                _gameSecondsLeft--;
+                _view.GameTimeLeft = (_gameSecondsLeft + 59) / 60;
+                if (_gameSecondsLeft == 0)
+                {
+                    _clock.Stop();
+                    _view.CloseViewGameOver();
+                }
             }
         }
 
