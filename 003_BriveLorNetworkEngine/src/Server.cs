@@ -22,6 +22,11 @@ namespace BriveLorNetworkEngine
         {
             get { return _game; }
         }
+
+        public int Port
+        {
+            get { return _port; }
+        }
         
         /// <summary>
         /// Create a server with a specific game, can chose a port and the maximum amount of

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Net;
+using System.Configuration;
 using BriveLor.View;
 using EvvaFen;
 using BriveLorNetworkEngine;
@@ -75,6 +76,7 @@ namespace BriveLor.Presenter
             _server = server;
             _view.ShowStarting(true);
             _view.AllowStarting(false);
+            PlayerHosts();
         }
 
         /// <summary>
@@ -302,7 +304,7 @@ namespace BriveLor.Presenter
 
             try
             {
-                _view.Chat = Strings.MainChatInternalIP+": " + localIps[2].ToString();
+                _view.Chat = string.Format(Strings.MainChatInternalIP, localIps[2], _server.Port);
             }
             catch (IndexOutOfRangeException)
             {
@@ -311,8 +313,8 @@ namespace BriveLor.Presenter
 
             UTF8Encoding utf8 = new UTF8Encoding();
             WebClient checker = new WebClient();
-            string globalIp = utf8.GetString(checker.DownloadData("http://whatismyip.com/automation/n09230945.asp"));
-            _view.Chat = Strings.MainChatExternalIP + ": " + globalIp;
+            string globalIp = utf8.GetString(checker.DownloadData(ConfigurationManager.AppSettings["ExternalIPService"]));
+            _view.Chat = string.Format(Strings.MainChatExternalIP, globalIp);
             _view.Chat = Strings.MainChatCopyIP+".";
 
         }
