@@ -140,6 +140,20 @@ namespace BriveLor.Tests
         }
 
         [Fact]
+        public void PlayerLeavingBeforeTheCurrentOneLeavesTheTurnWhereItWas()
+        {
+            List<Player> order;
+            Game game = Started("en", out order, "Ann", "Bo", "Cy");
+            game.MakeMove(new PassMove(order[0]));
+            game.MakeMove(new PassMove(order[1]));
+            game.RemovePlayer(order[0]);
+
+            game.MakeMove(Word(order[2], new Board(), 7, 7, true, "CAT", 3, 1, 1));
+
+            Assert.Equal(10, order[2].Score);
+        }
+
+        [Fact]
         public void EmptyBagRefillsNothingAndAnUncoveredSwapGivesTheTilesBack()
         {
             List<Player> order;

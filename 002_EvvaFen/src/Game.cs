@@ -392,10 +392,23 @@ namespace EvvaFen
             }
         }
 
+        /// <summary>
+        /// The turn stays with the player who has it: one leaving before that player moves the
+        /// index back, and an index past the end of the order wraps to the first player.
+        /// </summary>
         public void RemovePlayer(Player player)
         {
+            int index = _players.IndexOf(player);
             if (_players.Remove(player))
             {
+                if (index < _currentPlayer)
+                {
+                    _currentPlayer--;
+                }
+                if (_currentPlayer >= _players.Count)
+                {
+                    _currentPlayer = 0;
+                }
                 if (OnPlayerLeave != null)
                 {
                     OnPlayerLeave(player);
