@@ -419,7 +419,7 @@ namespace BriveLor.View {
         #region Properties
 
         /// <summary>
-        /// Players as last given to PlayerList; AddToPlayerScore changes scores through it and
+        /// Copies of the players last given to PlayerList; AddToPlayerScore changes scores through it and
         /// UpdatePlayerList draws from it.
         /// </summary>
         private List<Player> _playerList = new List<Player>();
@@ -510,9 +510,16 @@ namespace BriveLor.View {
         public List<Player> PlayerList {
             set {
                 this.Invoke((MethodInvoker)delegate {
-                    // Replaces the whole list by reference, then redraws; UpdatePlayerList's own
-                    // Invoke runs at once because this code is already on the UI thread.
-                    _playerList = value;
+                    // Replaces the whole list with copies of the players, so AddToPlayerScore adds
+                    // to the view's own scores and never a second time to the game's players, then
+                    // redraws; UpdatePlayerList's own Invoke runs at once because this code is
+                    // already on the UI thread.
+                    _playerList = new List<Player>();
+                    foreach (Player player in value) {
+                        Player copy = new Player(player.Name);
+                        copy.AddToScore(player.Score);
+                        _playerList.Add(copy);
+                    }
                     UpdatePlayerList();
                 });
             }
