@@ -17,10 +17,15 @@ namespace BriveLor.View {
             rules.Dock = DockStyle.Fill;
             rules.Text = Strings.RulesViewField;
             rules.LinkClicked += delegate(object sender, LinkClickedEventArgs e) {
-                // A machine with nothing to open links with leaves the click without effect.
+                // Where the system cannot open a link itself (Mono on Linux), xdg-open is asked;
+                // a machine with neither leaves the click without effect.
                 try {
                     Process.Start(e.LinkText);
                 } catch (Win32Exception) {
+                    try {
+                        Process.Start("xdg-open", e.LinkText);
+                    } catch (Win32Exception) {
+                    }
                 }
             };
             this.Controls.Add(rules);
