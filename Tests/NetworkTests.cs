@@ -63,7 +63,7 @@ namespace BriveLor.Tests
             Assert.Equal(new[] { "Ann", "Ann 2" }, other.Game.Players.Select(p => p.Name));
 
             ClientTransceiver intruder = Join("Eve", "wrong", port, log, "Eve");
-            Thread.Sleep(500);
+            WaitFor(() => logged("Eve disconnected"), log);
             Assert.Null(intruder.Game);
             Assert.Equal(2, server.Game.Players.Count);
 

@@ -211,6 +211,11 @@ namespace BriveLorNetworkEngine
                         source.SendObject(new ServerTileCount(_game.TileCount));
                     }
                 }
+                else
+                {
+                    // A client that is not let in is not kept either, so it hears nothing more.
+                    source.Disconnect();
+                }
                 
             }
             else if (o is ClientDisconnect)
