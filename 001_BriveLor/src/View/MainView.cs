@@ -419,8 +419,8 @@ namespace BriveLor.View {
         #region Properties
 
         /// <summary>
-        /// Copies of the players last given to PlayerList; AddToPlayerScore changes scores through it and
-        /// UpdatePlayerList draws from it.
+        /// Copies of the players last given to PlayerList; AddToPlayerScore changes scores through
+        /// it and UpdatePlayerList draws from it.
         /// </summary>
         private List<Player> _playerList = new List<Player>();
         /// <summary>
