@@ -217,6 +217,31 @@ namespace BriveLor.Tests
         }
 
         [Fact]
+        public void ATilePlayedAgainAfterADenialLeavesTheSquareItWasDeniedOn()
+        {
+            using (Table table = new Table(0, 0, "Bo"))
+            {
+                string first = table.Start();
+                string second = first == "Ann" ? "Bo" : "Ann";
+                Dictionary dictionary = table.Server.Game.Dictionary;
+                FakeMainView view = table.Views[first];
+                List<TileView> held = view.Rack.ToList();
+                SubmitWord(view, dictionary, false, 7, 7);
+                TileView denied = held.Except(view.Rack).First();
+                NetworkTests.WaitFor(() => view.Rack.Contains(denied) && table.Views[second].Current.Name == second);
+
+                string word = SubmitWord(table.Views[second], dictionary, true, 7, 7);
+                NetworkTests.WaitFor(() => view.ChatLines.Any(l => l.StartsWith(second + ": " + word + "(")) && view.Current.Name == first);
+                Tile othersTile = view.GetCellView(7, 7).Cell.Tile;
+
+                denied.CellView = view.GetCellView(0, 0);
+                view.Submit();
+                Assert.Same(othersTile, view.GetCellView(7, 7).Cell.Tile);
+                NetworkTests.WaitFor(() => view.Current.Name == second);
+            }
+        }
+
+        [Fact]
         public void PlayersComingAndGoingAreFollowedAndTheHostClosesEveryGame()
         {
             using (Table table = new Table(0, 0, "Bo", "Cy"))

@@ -35,15 +35,16 @@ namespace BriveLor.View {
         }
 
         /// <summary>
-        /// The cell view the tile sits on; setting it empties the old cell, fills the new one and
-        /// moves the tile onto it.
+        /// The cell view the tile sits on; setting it empties the old cell, links the tile and the
+        /// new cell through Tile.Cell, so a tile back in the rack names no board cell, and moves the
+        /// tile onto it.
         /// </summary>
         public CellView CellView {
             get { return _cellView; }
             set {
                 _cellView.Cell.Tile = null;
                 _cellView = value;
-                _cellView.Cell.Tile = _tile;
+                _tile.Cell = _cellView.Cell;
                 SnapToCellView();
             }
         }
