@@ -77,6 +77,7 @@ namespace BriveLor.Tests
         public Server Server;
         public Dictionary<string, FakeMainView> Views = new Dictionary<string, FakeMainView>();
         public Dictionary<string, MainPresenter> Presenters = new Dictionary<string, MainPresenter>();
+        public Dictionary<string, ClientTransceiver> Clients = new Dictionary<string, ClientTransceiver>();
 
         public Table(int gameTimeLimit, int turnTimeLimit, params string[] joiners)
         {
@@ -85,7 +86,7 @@ namespace BriveLor.Tests
             Assert.True(Server.Start());
             foreach (string name in new[] { "Ann" }.Concat(joiners))
             {
-                ClientTransceiver client = new ClientTransceiver(name, null);
+                ClientTransceiver client = Clients[name] = new ClientTransceiver(name, null);
                 Views[name] = new FakeMainView();
                 Presenters[name] = name == "Ann" ? new MainPresenter(Views[name], Server, client) : new MainPresenter(Views[name], client);
                 client.Connect("127.0.0.1", port);
@@ -242,7 +243,20 @@ namespace BriveLor.Tests
         }
 
         [Fact]
-        public void PlayersComingAndGoingAreFollowedAndTheHostClosesEveryGame()
+        public void TheHostsClosedWindowIsNotClosedAgainByItsOwnClientButJoinersAre()
+        {
+            using (Table table = new Table(0, 0, "Bo"))
+            {
+                bool hostClientClosed = false;
+                table.Clients["Ann"].OnDisconnect += () => hostClientClosed = true;
+                table.Views["Ann"].Disconnect();
+                NetworkTests.WaitFor(() => hostClientClosed && table.Views["Bo"].Disconnected);
+                Assert.False(table.Views["Ann"].Disconnected);
+            }
+        }
+
+        [Fact]
+        public void PlayersComingAndGoingAreFollowed()
         {
             using (Table table = new Table(0, 0, "Bo", "Cy"))
             {
@@ -251,12 +265,8 @@ namespace BriveLor.Tests
                 Assert.Equal(new[] { "Ann", "Bo", "Cy" }, table.Views["Cy"].Players.Select(p => p.Name));
 
                 table.Views["Bo"].Disconnect();
-                NetworkTests.WaitFor(() => table.Views["Bo"].Disconnected);
                 NetworkTests.WaitFor(() => host.Heard("bye, Bo! See you!!!") && table.Views["Cy"].Heard("bye, Bo! See you!!!"));
                 Assert.Equal(new[] { "Ann", "Cy" }, host.Players.Select(p => p.Name));
-
-                host.Disconnect();
-                NetworkTests.WaitFor(() => table.Views["Cy"].Disconnected && host.Disconnected);
             }
         }
 

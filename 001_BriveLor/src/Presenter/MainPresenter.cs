@@ -354,11 +354,13 @@ namespace BriveLor.Presenter
 
 
         /// <summary>
-        /// A host stops the server. A joining client only disconnects itself.
+        /// A host stops the server. A joining client only disconnects itself. The view raises this
+        /// as it closes, so the client's own closing notice, which follows, no longer reaches it.
         /// </summary>
         private void Disconnect(object source, EventArgs e)
         {
             _clock.Stop();
+            _client.OnDisconnect -= new DisconnectedHandler(ClientDisconnected);
             if (_server != null)
             {
                 _server.Stop();
