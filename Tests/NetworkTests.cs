@@ -27,7 +27,13 @@ namespace BriveLor.Tests
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition())
             {
-                Assert.True(watch.ElapsedMilliseconds < 10000, "timed out" + (log == null ? "" : ": " + string.Join("; ", log)));
+                if (watch.ElapsedMilliseconds >= 10000)
+                {
+                    lock (log ?? new string[0])
+                    {
+                        Assert.Fail("timed out" + (log == null ? "" : ": " + string.Join("; ", log)));
+                    }
+                }
                 Thread.Sleep(20);
             }
         }
