@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using BriveLorNetworkEngine;
+using BriveLorNetworkEngine.NetworkObjects;
 using EvvaFen;
 using Xunit;
 
@@ -50,6 +53,34 @@ namespace BriveLor.Tests
             };
             client.Connect("127.0.0.1", port);
             return client;
+        }
+
+        /// <summary>An object as it crosses the network: its length, then its serialized bytes</summary>
+        private static byte[] Frame(object o)
+        {
+            MemoryStream stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, o);
+            return BitConverter.GetBytes(IPAddress.HostToNetworkOrder((int)stream.Length)).Concat(stream.ToArray()).ToArray();
+        }
+
+        [Fact]
+        public void NothingThatArrivesWithTheServersClosingNoticeIsHandledAfterIt()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var log = new List<string>();
+            ClientTransceiver client = new ClientTransceiver("Ann", null);
+            client.OnDisconnect += () => { lock (log) log.Add("disconnected"); };
+            client.OnChatReceived += (message, source) => { lock (log) log.Add("heard " + message); };
+            client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            using (Socket server = listener.AcceptSocket())
+            {
+                server.Send(Frame(new ServerClosed()).Concat(Frame(new ClientChat("too late", null))).ToArray());
+                WaitFor(() => { lock (log) return log.Contains("disconnected"); }, log);
+                Thread.Sleep(200);
+            }
+            listener.Stop();
+            Assert.Equal(new[] { "disconnected" }, log);
         }
 
         [Fact]

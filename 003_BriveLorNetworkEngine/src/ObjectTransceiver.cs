@@ -68,7 +68,9 @@ namespace BriveLorNetworkEngine
 
                 int byteOffset = 0;
 
-                while(byteOffset < byteCount)
+                // An object whose handling closed the connection ends the read; whatever came
+                // with it is not handled.
+                while(byteOffset < byteCount && source.Connected)
                 {
                     long position = _objectStream.Length;
 
