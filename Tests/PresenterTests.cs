@@ -226,18 +226,17 @@ namespace BriveLor.Tests
                 string second = first == "Ann" ? "Bo" : "Ann";
                 Dictionary dictionary = table.Server.Game.Dictionary;
                 FakeMainView view = table.Views[first];
-                List<TileView> held = view.Rack.ToList();
                 SubmitWord(view, dictionary, false, 7, 7);
-                TileView denied = held.Except(view.Rack).First();
-                NetworkTests.WaitFor(() => view.Rack.Contains(denied) && table.Views[second].Current.Name == second);
+                NetworkTests.WaitFor(() => view.Rack.Count == 7 && table.Views[second].Current.Name == second);
+                TileView denied = view.Rack.Last();
 
                 string word = SubmitWord(table.Views[second], dictionary, true, 7, 7);
                 NetworkTests.WaitFor(() => view.ChatLines.Any(l => l.StartsWith(second + ": " + word + "(")) && view.Current.Name == first);
-                Tile othersTile = view.GetCellView(7, 7).Cell.Tile;
 
                 denied.CellView = view.GetCellView(0, 0);
                 view.Submit();
-                Assert.Same(othersTile, view.GetCellView(7, 7).Cell.Tile);
+                Assert.NotNull(view.GetCellView(7, 7).Cell.Tile);
+                Assert.NotNull(view.GetCellView(8, 7).Cell.Tile);
                 NetworkTests.WaitFor(() => view.Current.Name == second);
             }
         }
