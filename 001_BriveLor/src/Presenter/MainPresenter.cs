@@ -156,7 +156,7 @@ namespace BriveLor.Presenter
             _view.CurrentPlayer = player;
             _turnSecondsLeft = timeLimit * 60;
             _isLocalTurn = _client.Player.Equals(player);
-            if (_client.Player.Equals(player))
+            if (_isLocalTurn)
             {
                 _view.AllowPassMove(true);
                 if (_tilesLeft > 0)
@@ -446,9 +446,9 @@ namespace BriveLor.Presenter
         }
 
         /// <summary>
-        /// Tiles from the rack that now sit on a board cell form the word. Each one's Tile.Cell is
-        /// set to that board cell before it is added, and the same TileViews are kept in
-        /// _lastWordMove so PlayerMoveDenied can send them back to the rack.
+        /// Tiles from the rack that now sit on a board cell form the word. Each one's Tile.Cell
+        /// already names that board cell, as TileView.CellView keeps it, and the same TileViews are
+        /// kept in _lastWordMove so PlayerMoveDenied can send them back to the rack.
         /// </summary>
         private void MoveSubmit(object source, EventArgs e)
         {
@@ -459,7 +459,6 @@ namespace BriveLor.Presenter
             {
                 if (tile.CellView.IsBoard)
                 {
-                    tile.Tile.Cell = tile.CellView.Cell;
                     move.AddTile(tile.Tile);
                     _lastWordMove.Add(tile);
                 }
