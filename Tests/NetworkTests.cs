@@ -84,6 +84,36 @@ namespace BriveLor.Tests
         }
 
         [Fact]
+        public void ASizeSplitOverTwoReadsIsReadWholeAndANegativeOneEndsTheConnection()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var log = new List<string>();
+            ClientTransceiver client = new ClientTransceiver("Ann", null);
+            client.OnChatReceived += (message, source) => { lock (log) log.Add(message); };
+            client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            using (Socket server = listener.AcceptSocket())
+            {
+                byte[] second = Frame(new ClientChat("two", null));
+                byte[] third = Frame(new ClientChat("three", null));
+                server.Send(Frame(new ClientChat("one", null)).Concat(second.Take(2)).ToArray());
+                Thread.Sleep(200);
+                server.Send(second.Skip(2).Concat(third.Take(4)).ToArray());
+                Thread.Sleep(200);
+                server.Send(third.Skip(4).ToArray());
+                WaitFor(() => { lock (log) return log.Count == 3; }, log);
+
+                server.Send(BitConverter.GetBytes(-1).Concat(new byte[8]).ToArray());
+                server.ReceiveTimeout = 10000;
+                while (server.Receive(new byte[1024]) > 0)
+                {
+                }
+            }
+            listener.Stop();
+            Assert.Equal(new[] { "one", "two", "three" }, log);
+        }
+
+        [Fact]
         public void ClientsJoinChatPlayAndLeaveThroughTheServer()
         {
             int port = FreePort();
@@ -114,11 +144,23 @@ namespace BriveLor.Tests
                 WaitFor(() => logged(watcher + " saw Ann get 7") && logged(watcher + " saw Ann 2 get 7") && logged(watcher + " saw turn of " + first), log);
             }
 
+            // A connection that never joined is heard neither in chat nor in moves, whoever it names.
+            using (Socket stranger = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                stranger.Connect(IPAddress.Loopback, port);
+                stranger.Send(Frame(new ClientChat("not me", ann.Player)).Concat(Frame(new ClientSendMove(new PassMove(ann.Game.GetPlayerFromName(first)))))
+                    .Concat(Frame(new ClientDisconnect())).ToArray());
+                while (stranger.Receive(new byte[1024]) > 0)
+                {
+                }
+            }
+
             ClientTransceiver mover = ann.Player.Name == first ? ann : other;
             mover.SendMove(EngineTests.Word(mover.Player, mover.Game.Board, 7, 7, true, "CAT", 3, 1, 1));
             WaitFor(() => new[] { ann, other }.All(c => c.Game.GetPlayerFromName(first).Score == 10), log);
             Assert.Equal("C", ann.Game.Board.GetCellAt(7, 7).Tile.Letter);
             Assert.Equal("T", other.Game.Board.GetCellAt(9, 7).Tile.Letter);
+            lock (log) Assert.DoesNotContain(log, line => line.EndsWith(": not me"));
 
             other.Disconnect();
             WaitFor(() => ann.Game.Players.Count == 1 && server.Game.Players.Count == 1, log);

@@ -207,7 +207,8 @@ namespace BriveLorNetworkEngine
                 }
                 
             }
-            else
+            // What is handled above without a game is not kept to be handled again.
+            else if (!(o is ServerClosed || o is ClientChat || o is ServerForceName))
             {
                 _objectQue.Add(o);
             }

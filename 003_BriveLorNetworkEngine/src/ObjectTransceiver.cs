@@ -15,6 +15,10 @@ namespace BriveLorNetworkEngine
     {
         private MemoryStream _objectStream = new MemoryStream();
         private byte[] _readBuffer;
+        /// <summary>
+        /// The bytes of a size that the last read ended in, which go before the next read's.
+        /// </summary>
+        private byte[] _sizePart = new byte[0];
         private int _objectSize;
         private ManualResetEvent sendDone = new ManualResetEvent(true);
         private int _lastSendLength;
@@ -66,6 +70,11 @@ namespace BriveLorNetworkEngine
                     return;
                 }
 
+                // A size that the last read ended in goes before this read's bytes.
+                _readBuffer = _sizePart.Concat(_readBuffer.Take(byteCount)).ToArray();
+                byteCount += _sizePart.Length;
+                _sizePart = new byte[0];
+
                 int byteOffset = 0;
 
                 // An object whose handling closed the connection ends the read; whatever came
@@ -76,7 +85,17 @@ namespace BriveLorNetworkEngine
 
                     if (position == 0)
                     {
+                        // A size with no byte of its object after it waits for the next read, so
+                        // that it is read whole and only once.
+                        if (byteCount - byteOffset < 5)
+                        {
+                            _sizePart = _readBuffer.Take(byteCount - byteOffset).ToArray();
+                            break;
+                        }
                         _objectSize = GetByteCount();
+                        // No object has a negative size, so the stream is corrupt.
+                        if (_objectSize < 0)
+                            throw new SerializationException("Negative object size.");
                         byteCount -= 4;
                     }
 

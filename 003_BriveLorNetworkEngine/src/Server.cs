@@ -76,6 +76,8 @@ namespace BriveLorNetworkEngine
             }
             catch (Exception)
             {
+                if (_listener != null)
+                    _listener.Close();
                 return false;
             }
         }
@@ -124,12 +126,19 @@ namespace BriveLorNetworkEngine
                     {
                         //Refue conection
                         connectedClient.Disconnect(true);
+                        connectedClient.Close();
                     }
 
                     _listener.BeginAccept(new AsyncCallback(ListenForNewPlayers), null);
                 }
+                catch (ObjectDisposedException)
+                {
+                    // Stop has closed the listener.
+                }
                 catch (Exception)
                 {
+                    // Only this client failed to be set up or refused; the next is still accepted.
+                    _listener.BeginAccept(new AsyncCallback(ListenForNewPlayers), null);
                 }
             }
         }
@@ -225,11 +234,15 @@ namespace BriveLorNetworkEngine
             else if (o is ClientSendMove)
             {
                 var playerMove = o as ClientSendMove;
-                _game.MakeMove(playerMove.PlayerMove);
+                // Only a joined client moves, and only for its own player.
+                if (source.Player != null && source.Player.Equals(playerMove.PlayerMove.Player))
+                    _game.MakeMove(playerMove.PlayerMove);
             }
             else if(o is ClientChat)
             {
-                Broadcast(o);
+                // Likewise only a joined client chats, and only in its own name.
+                if (source.Player != null && source.Player.Equals((o as ClientChat).Source))
+                    Broadcast(o);
             }
         }
         
