@@ -182,6 +182,7 @@ namespace BriveLor.Tests
                 string line = second + ": Denied: Bad word “" + bad + "” not submitted, total submitted: 1.";
                 NetworkTests.WaitFor(() => table.Views.Values.All(v => v.Heard(line) && v.Current.Name == first));
                 Assert.Equal(7, denied.Rack.Count);
+                Assert.Equal(7, denied.Rack.Select(t => t.CellView).Distinct().Count());
                 Assert.All(denied.Rack, t => Assert.False(t.CellView.IsBoard));
                 Assert.Null(denied.GetCellView(0, 14).Cell.Tile);
                 Assert.False(denied.Scores.ContainsKey(second));

@@ -336,8 +336,8 @@ namespace BriveLor.Presenter
         }
 
         /// <summary>
-        /// Starting is only ever turned on here, never off, so after a player leaves the Start
-        /// button stays as it was if one player remains.
+        /// As in PlayerJoined, the host can start only while the server's game has more than one
+        /// player, so a host left alone can no longer start.
         /// </summary>
         private void PlayerLeft(Player player)
         {
@@ -349,6 +349,10 @@ namespace BriveLor.Presenter
                 {
                     _view.AllowStarting(true);
                 }
+                else
+                {
+                    _view.AllowStarting(false);
+                }
             }
         }
 
@@ -356,10 +360,12 @@ namespace BriveLor.Presenter
         /// <summary>
         /// A host stops the server. A joining client only disconnects itself. The view raises this
         /// as it closes, so the client's own closing notice, which follows, no longer reaches it.
+        /// The Disconnect menu raises it before the close as well, so it is heard once.
         /// </summary>
         private void Disconnect(object source, EventArgs e)
         {
             _clock.Stop();
+            _view.OnDisconnect -= new EventHandler(Disconnect);
             _client.OnDisconnect -= new DisconnectedHandler(ClientDisconnected);
             if (_server != null)
             {

@@ -432,6 +432,9 @@ namespace BriveLor.View {
         /// never added, so GetCellView cannot return them.
         /// </summary>
         private List<CellView> _boardCellViews = new List<CellView>();
+        /// <summary>The fonts of the player list's rows, made once and shared by every redraw</summary>
+        private static readonly Font CurrentPlayerFont = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Bold);
+        private static readonly Font PlayerFont = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Regular);
 
         #endregion
 
@@ -791,9 +794,9 @@ namespace BriveLor.View {
                     // The current row is found with Equals, the same comparison AddToPlayerScore
                     // uses to locate a player.
                     if (player.Equals(_currentPlayer))
-                        item.Font = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Bold);
+                        item.Font = CurrentPlayerFont;
                     else
-                        item.Font = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Regular);
+                        item.Font = PlayerFont;
                     this.playerListField.Items.Add(item);
                 }
                 this.playerListField.EndUpdate();
@@ -804,7 +807,8 @@ namespace BriveLor.View {
         /// <param name="sender">The object sending the event</param>
         /// <param name="e">The arguments of the event passed</param>
         private void menuGameDisconnect_Click(object sender, EventArgs e) {
-            // OnDisconnect is raised here and then again by MainView_FormClosed when Close runs.
+            // OnDisconnect is raised here and then again by MainView_FormClosed when Close runs;
+            // MainPresenter answers only the first.
             if (this.OnDisconnect != null)
                 this.OnDisconnect(this, new EventArgs());
             this.Close();
