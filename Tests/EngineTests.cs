@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using EvvaFen;
 using Xunit;
 
@@ -64,6 +66,23 @@ namespace BriveLor.Tests
             Assert.Equal(7, dealt["Bo"]);
             Assert.Equal(84, game.TileCount);
             Assert.Same(game.Players[0], first);
+        }
+
+        [Fact]
+        public void AGameWithATimeLimitIsOverWhenItRunsOut()
+        {
+            Game game = new Game("en", 1, 0);
+            game.AddPlayer(new Player("Ann"));
+            bool over = false;
+            game.OnGameOver += () => over = true;
+            Stopwatch watch = Stopwatch.StartNew();
+            game.StartGame(null);
+            while (!over && watch.Elapsed.TotalSeconds < 70)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(over);
+            Assert.InRange(watch.Elapsed.TotalSeconds, 59, 65);
         }
 
         [Fact]

@@ -82,6 +82,7 @@ namespace EvvaFen
                 }
             }
 
+            reader.Close();
             CreateCells(boardHeight, boardWidth, multipliers);
         }
 

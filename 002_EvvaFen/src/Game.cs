@@ -157,6 +157,9 @@ namespace EvvaFen
             {
                 Timer gameLimitTimer = new Timer(_gameTimeLimit * 60 * 1000);
                 gameLimitTimer.Elapsed += GameTimeLimitReached;
+                // The game is over once.
+                gameLimitTimer.AutoReset = false;
+                gameLimitTimer.Start();
             }
 
             if (OnGameStart != null)
