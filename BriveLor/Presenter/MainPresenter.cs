@@ -407,7 +407,7 @@ namespace BriveLor.Presenter
 
         private void ShowWordList(object source, EventArgs e)
         {
-            WordListViewTitle wordList = new WordListViewTitle(_client.Game.Language);
+            WordListView wordList = new WordListView(_client.Game.Language);
             wordList.Show();
         }
 
@@ -419,14 +419,14 @@ namespace BriveLor.Presenter
 
         private void ShowRules(object source, EventArgs e)
         {
-            RulesViewTitle rulesView = new RulesViewTitle();
+            RulesView rulesView = new RulesView();
             rulesView.Show();
         }
 
 
         private void ShowAbout(object source, EventArgs e)
         {
-            aboutViewTitle aboutView = new aboutViewTitle();
+            AboutView aboutView = new AboutView();
             aboutView.Show();
         }
 

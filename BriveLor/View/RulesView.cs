@@ -9,8 +9,8 @@ namespace BriveLor.View {
     using BriveLor.Properties;
 
     /// <summary>The rules window</summary>
-    class RulesViewTitle : Form {
-        public RulesViewTitle() {
+    class RulesView : Form {
+        public RulesView() {
             RichTextBox rules = new RichTextBox();
             rules.ReadOnly = true;
             rules.DetectUrls = true;

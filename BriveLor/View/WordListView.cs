@@ -10,9 +10,9 @@ namespace BriveLor.View {
     using EvvaFen;
 
     /// <summary>The word list window</summary>
-    class WordListViewTitle : Form {
+    class WordListView : Form {
         /// <summary>Shows the dictionary of the language given by its short form</summary>
-        public WordListViewTitle(string language) {
+        public WordListView(string language) {
             Label label = new Label();
             label.Text = Strings.WordListLabel;
             label.Location = new Point(10, 10);

@@ -10,8 +10,8 @@ namespace BriveLor.View {
     using BriveLor.Properties;
 
     /// <summary>The about window</summary>
-    class aboutViewTitle : Form {
-        public aboutViewTitle() {
+    class AboutView : Form {
+        public AboutView() {
             Assembly assembly = Assembly.GetExecutingAssembly();
             string[] lines = {
                 Strings.AboutViewProductNameLabel + " " + ((AssemblyProductAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyProductAttribute))).Product,
