@@ -111,9 +111,9 @@ namespace EvvaFen
 
         private void ConnectNeighbors()
         {
-            foreach (List<Cell> column in _cells)
+            foreach (List<Cell> row in _cells)
             {
-                foreach (Cell cell in column)
+                foreach (Cell cell in row)
                 {
                     cell.ConnectNeighbors(this);
                 }

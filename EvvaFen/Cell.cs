@@ -83,7 +83,7 @@ namespace EvvaFen
         /// </summary>
         public bool IsAfter(Cell cell)
         {
-            if ((object)_neighbors[1] == (object)cell || (object)_neighbors[3] == (object)cell)
+            if (_neighbors[RIGHT] == cell || _neighbors[DOWN] == cell)
             {
                 return true;
             }
