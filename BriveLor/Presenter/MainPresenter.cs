@@ -174,7 +174,6 @@ namespace BriveLor.Presenter
         }
 
         private void PlayerMoved(Move playerMove)
-           
         {
             if (playerMove is PassMove)
             {
@@ -436,7 +435,7 @@ namespace BriveLor.Presenter
         /// </summary>
         private void StartGame(object source, EventArgs e)
         {
-            _server.Game.StartGame((List<Player>)null);
+            _server.Game.StartGame(null);
         }
 
         /// <summary>
@@ -503,20 +502,20 @@ namespace BriveLor.Presenter
         /// </summary>
         private void MoveSwap(object source, EventArgs e)
         {
-            List<Tile> tilesInRack = new List<Tile>();
+            List<Tile> tilesToSwap = new List<Tile>();
             
             foreach(TileView tileView in _tilesInRack)
             {
                 if(tileView.CellView.IsBoard)
                 {
-                    tilesInRack.Add(tileView.Tile);
+                    tilesToSwap.Add(tileView.Tile);
                     tileView.CellView.Cell.Tile = null;
                 }
             }
 
             // Removal uses the same reference match as MoveSubmit. A tile with no matching view
             // makes foundIndex fall back to 0.
-            foreach (Tile tile in tilesInRack)
+            foreach (Tile tile in tilesToSwap)
             {
                 int foundIndex = 0;
                 foreach (TileView tv in _tilesInRack)
@@ -531,7 +530,7 @@ namespace BriveLor.Presenter
                 _tilesInRack.RemoveAt(foundIndex);
             }
 
-            SwapMove move = new SwapMove(_client.Player, tilesInRack);
+            SwapMove move = new SwapMove(_client.Player, tilesToSwap);
             _client.SendMove(move);
         }
 

@@ -34,7 +34,7 @@ namespace BriveLor.View {
 
         public HostView() {
             InitializeComponent();
-            HostPresenter presenter = new HostPresenter(this);
+            new HostPresenter(this);
             Show();
         }
 

@@ -26,7 +26,7 @@ namespace BriveLor.View {
 
         public JoinView() {
             InitializeComponent();
-            JoinPresenter presenter = new JoinPresenter(this);
+            new JoinPresenter(this);
             Show();
         }
 

@@ -18,7 +18,7 @@ namespace BriveLor.View {
     using BriveLorNetworkEngine;
 
 
-    /// <summary>The main game window prototype</summary>
+    /// <summary>The main game window</summary>
     public class MainView : Form, IMainView {
         /// <summary>
         /// Runs the designer layout first so every control exists before LoadResources overwrites
@@ -37,7 +37,7 @@ namespace BriveLor.View {
         /// </summary>
         public MainView(ClientTransceiver client)
             : this() {
-            MainPresenter presenter = new MainPresenter(this, client);
+            new MainPresenter(this, client);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace BriveLor.View {
         /// </summary>
         public MainView(Server server, ClientTransceiver client)
             : this() {
-            MainPresenter presenter = new MainPresenter(this, server, client);
+            new MainPresenter(this, server, client);
         }
 
         #region Designer

@@ -21,7 +21,7 @@ namespace BriveLor.View {
 
         public WelcomeView() {
             InitializeComponent();
-            WelcomePresenter presenter = new WelcomePresenter(this);
+            new WelcomePresenter(this);
         }
 
         /// <summary>Creates and lays out the controls of the form</summary>
